@@ -139,10 +139,9 @@ namespace LittleBigTable
             }
         }
         /// <summary>
-        /// Gauss-Jordan inversion in place with full pivoting. The pivot is the largest signed
-        /// value, not the largest absolute value. When the pivot is not positive, or is too small
-        /// to change 1.0, the method prints a message and stops, leaving the matrix partly
-        /// transformed.
+        /// Gauss-Jordan inversion in place with full pivoting. The pivot is the entry of largest
+        /// absolute value. When it is too small to change 1.0, the matrix is singular: the method
+        /// prints a message and stops, leaving the matrix partly transformed.
         /// </summary>
         public static void rinv(float[,] a, int n)
         {
@@ -152,7 +151,7 @@ namespace LittleBigTable
             for (k = 0; k <= n - 1; k++)
             {
                 float d = 0.0f;
-                for (i = k; i <= n - 1; i++) for (j = k; j <= n - 1; j++) if (a[i, j] > d) { d = a[i, j]; p[k] = i; q[k] = j; }
+                for (i = k; i <= n - 1; i++) for (j = k; j <= n - 1; j++) if (Math.Abs(a[i, j]) > d) { d = Math.Abs(a[i, j]); p[k] = i; q[k] = j; }
                 if ((d + 1.0) == 1.0) { System.Console.WriteLine("矩阵奇异"); break; }
                 if (p[k] != k) for (j = 0; j <= n - 1; j++) { float t; t = a[k, j]; a[k, j] = a[p[k], j]; a[p[k], j] = t; }
                 if (q[k] != k) for (i = 0; i <= n - 1; i++) { float t; t = a[i, k]; a[i, k] = a[i, q[k]]; a[i, q[k]] = t; }

@@ -472,6 +472,10 @@ namespace LittleBigTable
             SceneShader.CompileShader(SceneDevice.GetDevice(), "Effet.fx", "fx_5_0");
             SceneWorld = new World(new Microsoft.Xna.Framework.Vector2(0, -30));
             TextureMgr = new TextureManager();
+            // The background circle that screen points are picked through: centred on the table and
+            // as wide as the camera sees, kept out of the object sets.
+            circle2 = new CircleObject();
+            InitializeCircle(circle2, new InitializeInf() { Position = new Vector2(0, 0), IsPhysics = false }, 4000f);
 
      
             lighting = new Lighting();
@@ -764,14 +768,14 @@ namespace LittleBigTable
             return SceneDevice;
         }
         /// <summary>
-        /// Builds a fresh pair for every broadphase neighbour and, on a GJK overlap, pushes the two
-        /// bodies apart by one unit along the surface normal of a. It also zeroes both angular
-        /// velocities.
+        /// Sweeps the current positions into the broadphase, builds a fresh pair for every
+        /// broadphase neighbour and, on a GJK overlap, pushes the two bodies apart by one unit along
+        /// the surface normal of a. It also zeroes both angular velocities.
         /// </summary>
         public void BroadPhaseCollisionDetection()
         {
             
-            
+            broadphase.Update(CollisionObj);
             for (int i = 0; i < broadphase.indexInv.Length; i++)
             {
                 for (int j = 0; j < broadphase.indexInv[i].Count; j++)
@@ -810,6 +814,7 @@ namespace LittleBigTable
                     }
                 }
             }
+            broadphase.Clear(CollisionObj.Count);
         }
       
         /// <summary>

@@ -101,7 +101,8 @@ namespace LittleBigTable
             {
                 for (int j = 0; j < obj.PositionFace.Length; j++)
                 {
-                   
+                    if (Face2Face(PositionFace[i], obj.PositionFace[j], obj))
+                        return true;
                 }
             }
             return false;
