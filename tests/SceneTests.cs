@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Linq;
 using System.Windows.Forms;
 using SlimDX;
@@ -8,6 +9,23 @@ namespace LittleBigTable.Tests
 {
     public class SceneTests
     {
+        [Fact]
+        public void StartKeepsRenderingWithoutAnError()
+        {
+            ProcessStartInfo start = new ProcessStartInfo("mono", "LittleBigTable.exe")
+            {
+                WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory,
+                UseShellExecute = false,
+                RedirectStandardError = true
+            };
+            using (Process program = Process.Start(start))
+            {
+                Assert.False(program.WaitForExit(5000));
+                program.Kill();
+                Assert.Equal("", program.StandardError.ReadToEnd());
+            }
+        }
+
         [Fact]
         public void StartBuildsTheSoftSphereOnItsLatticeAndEightBalls()
         {
