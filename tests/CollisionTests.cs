@@ -46,24 +46,17 @@ namespace LittleBigTable.Tests
         }
 
         [Fact]
-        public void CollisionDetectionSeparatesOverlappingBalls()
+        public void BothCollisionDetectionsSeparateOverlappingBalls()
         {
-            using (Window w = Overlapping())
+            Action<SceneManager>[] detections = { s => s.CollisionDetection(), s => s.BroadPhaseCollisionDetection() };
+            foreach (Action<SceneManager> detect in detections)
             {
-                float before = Separating(w.Ball(1), w.Ball(2));
-                w.Scene.CollisionDetection();
-                Assert.True(Separating(w.Ball(1), w.Ball(2)) > before);
-            }
-        }
-
-        [Fact]
-        public void BroadPhaseCollisionDetectionSeparatesOverlappingBalls()
-        {
-            using (Window w = Overlapping())
-            {
-                float before = Separating(w.Ball(1), w.Ball(2));
-                w.Scene.BroadPhaseCollisionDetection();
-                Assert.True(Separating(w.Ball(1), w.Ball(2)) > before);
+                using (Window w = Overlapping())
+                {
+                    float before = Separating(w.Ball(1), w.Ball(2));
+                    detect(w.Scene);
+                    Assert.True(Separating(w.Ball(1), w.Ball(2)) > before);
+                }
             }
         }
 
