@@ -28,7 +28,7 @@ namespace LittleBigTable.Tests
         }
 
         /// <summary>
-        /// Puts the eight balls at rest in a row, apart from each other and from the soft sphere.
+        /// Puts the eight balls at rest and unrotated in a row, apart from each other and from the soft sphere.
         /// </summary>
         public void ParkBalls()
         {
@@ -43,6 +43,7 @@ namespace LittleBigTable.Tests
             Ball(i).Position = position;
             Ball(i).Velocity = new Vector3();
             Ball(i).AngularVelocity = new Vector3();
+            Ball(i).AngleAxis = new Vector3();
         }
 
         public void Key(Keys key, bool down)
