@@ -35,6 +35,7 @@ namespace LittleBigTable
             this.Height = camera.Height;
             this.Near = camera.Near;
             this.Far = camera.Far;
+            this.rotation = camera.rotation;
 
         }
 

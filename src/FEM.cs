@@ -49,13 +49,6 @@ namespace LittleBigTable
             }
             for (int k = 0; k < ts.Count; k++)
             {
-                // This inverts each element matrix in place before assembly, so the global matrix
-                // is built from the inverses, and the element matrices stay inverted for later
-                // force calculations.
-                rinv(ts[k].ElementStiffnessMatrix, 12);
-            }
-            for (int k = 0; k < ts.Count; k++)
-            {
                 for (int i = 0; i < 4; i++)
                 {
                     for (int j = 0; j < 4; j++)
@@ -111,6 +104,7 @@ namespace LittleBigTable
         {
             float[] tempElastic = new float[12];
             float[] tempU = new float[12];
+            Array.Clear(ElasticForces, 0, ElasticForces.Length);
             for (int i = 0; i < ts.Count; i++)
             {
                 float[] tempUi = new float[12];
@@ -132,16 +126,16 @@ namespace LittleBigTable
                 }
                 for (int j = 0; j < 4; j++)
                 {
-                    ElasticForces[3 * ts[i].id[j]] = tempElastic[j * 3];
-                    ElasticForces[3 * ts[i].id[j] + 1] = tempElastic[j * 3 + 1];
-                    ElasticForces[3 * ts[i].id[j] + 2] = tempElastic[j * 3 + 2];
+                    ElasticForces[3 * ts[i].id[j]] += tempElastic[j * 3];
+                    ElasticForces[3 * ts[i].id[j] + 1] += tempElastic[j * 3 + 1];
+                    ElasticForces[3 * ts[i].id[j] + 2] += tempElastic[j * 3 + 2];
                 }
             }
         }
         /// <summary>
         /// Gauss-Jordan inversion in place with full pivoting. The pivot is the entry of largest
-        /// absolute value. When it is too small to change 1.0, the matrix is singular: the method
-        /// prints a message and stops, leaving the matrix partly transformed.
+        /// absolute value. When it is too small to change 1.0, the matrix is singular and the
+        /// method throws.
         /// </summary>
         public static void rinv(float[,] a, int n)
         {
@@ -152,7 +146,7 @@ namespace LittleBigTable
             {
                 float d = 0.0f;
                 for (i = k; i <= n - 1; i++) for (j = k; j <= n - 1; j++) if (Math.Abs(a[i, j]) > d) { d = Math.Abs(a[i, j]); p[k] = i; q[k] = j; }
-                if ((d + 1.0) == 1.0) { System.Console.WriteLine("矩阵奇异"); break; }
+                if ((d + 1.0) == 1.0) throw new ArithmeticException("矩阵奇异");
                 if (p[k] != k) for (j = 0; j <= n - 1; j++) { float t; t = a[k, j]; a[k, j] = a[p[k], j]; a[p[k], j] = t; }
                 if (q[k] != k) for (i = 0; i <= n - 1; i++) { float t; t = a[i, k]; a[i, k] = a[i, q[k]]; a[i, q[k]] = t; }
                 a[k, k] = 1 / a[k, k];

@@ -373,7 +373,7 @@ namespace LittleBigTable
             Velocity3 = Velocity + 0.5f * Accelerate2 * dt;
             Accelerate3 =  SolveAccelerate(Position3, Velocity3,dt/2);
 
-            Position4 = Position + 0.5f * Velocity3 * dt;
+            Position4 = Position + Velocity3 * dt;
             Velocity4 = Velocity + Accelerate3 * dt;
             Accelerate4 =  SolveAccelerate(Position4, Velocity4,dt);
 
@@ -852,7 +852,7 @@ namespace LittleBigTable
                 WorldPositionFace[i].center = (WorldPositionFace[i].v1 + 
                     WorldPositionFace[i].v2 + WorldPositionFace[i].v3) / 3;
                 WorldPositionFace[i].position = Multiply(PositionFace[i].position, worldMatrix);
-                WorldPositionFace[i].normal = Multiply(PositionFace[i].normal, worldMatrix);
+                WorldPositionFace[i].normal = Multiply(PositionFace[i].normal, Matrix.RotationQuaternion(quaternion));
             }
           
         }
@@ -941,6 +941,8 @@ namespace LittleBigTable
             device.ImmediateContext.InputAssembler.PrimitiveTopology = PrimitiveTopology.TriangleList;
             device.ImmediateContext.InputAssembler.SetVertexBuffers(0, new VertexBufferBinding(vertexBuffer, (14 * sizeof(float)), 0));
             device.ImmediateContext.InputAssembler.SetIndexBuffer(indexBuffer, Format.R16_UInt, 0);
+            vertexBuffer.Dispose();
+            indexBuffer.Dispose();
         }
 
         /// <summary>

@@ -107,12 +107,8 @@ namespace LittleBigTable
         private SlimDX.Vector3[] UpdatedPosition;
         public int XVertices = 3, YVertices = 3, ZVertices = 3;
         public SlimDX.Vector3 Interval = new SlimDX.Vector3(10, 10, 10);
-        /// <summary>
-        /// The bounds start at plus and minus 1000, so a model whose coordinates all lie beyond
-        /// those values in one direction keeps the starting value on that axis.
-        /// </summary>
-        SlimDX.Vector3 MinimumXYZ = new SlimDX.Vector3(1000, 1000, 1000);
-        SlimDX.Vector3 MaximumXYZ = new SlimDX.Vector3(-1000, -1000, -1000);
+        SlimDX.Vector3 MinimumXYZ = new SlimDX.Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
+        SlimDX.Vector3 MaximumXYZ = new SlimDX.Vector3(float.MinValue, float.MinValue, float.MinValue);
 
         //数据结构
         public List<SlimDX.Vector3> NodesPosition;
@@ -175,20 +171,18 @@ namespace LittleBigTable
                 UpdatedPosition[i] = positions[i] - MinimumXYZ;
             }
 
-            // With an extent of 30 on an axis and 3 vertices, Interval is 10. A flat model gives 0
+            // With an extent of 30 on an axis and 3 vertices, Interval is 15. A flat model gives 0
             // on that axis, and every node then shares one coordinate there.
-            Interval.X = (MaximumXYZ.X - MinimumXYZ.X) / XVertices;
-            Interval.Y = (MaximumXYZ.Y - MinimumXYZ.Y) / YVertices;
-            Interval.Z = (MaximumXYZ.Z - MinimumXYZ.Z) / ZVertices;
+            Interval.X = (MaximumXYZ.X - MinimumXYZ.X) / (XVertices - 1);
+            Interval.Y = (MaximumXYZ.Y - MinimumXYZ.Y) / (YVertices - 1);
+            Interval.Z = (MaximumXYZ.Z - MinimumXYZ.Z) / (ZVertices - 1);
 
             // BuildMesh reads the bounds and Interval, so it must come after they are computed.
             BuildMesh();
             //本质就是将位置信息转移到网格节点上。
             for (int i = 0; i < UpdatedPosition.Length; i++)
             {
-                // The starting search radius is about 173. A vertex with no node closer than that
-                // still falls through to node 0.
-                SlimDX.Vector3 smallDiffVector = new SlimDX.Vector3(100, 100, 100);
+                SlimDX.Vector3 smallDiffVector = new SlimDX.Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
                 int minimumIndex = 0;
                 for (int j = 0; j < NodesPosition.Count; j++)
                 {
@@ -218,15 +212,15 @@ namespace LittleBigTable
                 
                 for (int j = 0; j < C[i].Count; j++)
                 {
-                    // The length is computed from UpdatedPosition before that array changes in the
-                    // lines below, so the x, y and z shifts on the next lines see a changed
-                    // distance.
-                    positions[C[i][j]].X += DeltaU[3 * i] / (UpdatedPosition[C[i][j]] - NodesPosition[i]).Length();
-                    positions[C[i][j]].Y += DeltaU[3 * i + 1] / (UpdatedPosition[C[i][j]] - NodesPosition[i]).Length();
-                    positions[C[i][j]].Z += DeltaU[3 * i + 2] / (UpdatedPosition[C[i][j]] - NodesPosition[i]).Length();
-                    UpdatedPosition[C[i][j]].X += DeltaU[3 * i] / (UpdatedPosition[C[i][j]] - NodesPosition[i]).Length();
-                    UpdatedPosition[C[i][j]].Y += DeltaU[3 * i + 1] / (UpdatedPosition[C[i][j]] - NodesPosition[i]).Length();
-                    UpdatedPosition[C[i][j]].Z += DeltaU[3 * i + 2] / (UpdatedPosition[C[i][j]] - NodesPosition[i]).Length();
+                    // The distance is taken once, before UpdatedPosition changes, so all six shifts
+                    // below use the same one.
+                    float distance = (UpdatedPosition[C[i][j]] - NodesPosition[i]).Length();
+                    positions[C[i][j]].X += DeltaU[3 * i] / distance;
+                    positions[C[i][j]].Y += DeltaU[3 * i + 1] / distance;
+                    positions[C[i][j]].Z += DeltaU[3 * i + 2] / distance;
+                    UpdatedPosition[C[i][j]].X += DeltaU[3 * i] / distance;
+                    UpdatedPosition[C[i][j]].Y += DeltaU[3 * i + 1] / distance;
+                    UpdatedPosition[C[i][j]].Z += DeltaU[3 * i + 2] / distance;
                 }
             }
         }
@@ -246,7 +240,7 @@ namespace LittleBigTable
                     for (int k = 0; k < ZVertices; k++)
                     {
                         // Nodes start at a quarter of the extent and step by half an Interval.
-                        // With an extent of 30 and Interval 10, nodes sit at 7.5, 12.5 and 17.5,
+                        // With an extent of 30 and Interval 15, nodes sit at 7.5, 15 and 22.5,
                         // so the lattice covers only the middle part of the box.
                         NodesPosition.Add(new SlimDX.Vector3((MaximumXYZ - MinimumXYZ).X / 4 + i * Interval.X / 2, (MaximumXYZ - MinimumXYZ).Y / 4 + j * Interval.Y / 2, (MaximumXYZ - MinimumXYZ).Z / 4 + k * Interval.Z / 2));
                         numVertices++;

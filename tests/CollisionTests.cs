@@ -95,7 +95,7 @@ namespace LittleBigTable.Tests
         }
 
         [Fact]
-        public void RinvInvertsAMatrixWithNegativePivots()
+        public void RinvInvertsAMatrixWithNegativePivotsAndRefusesASingularOne()
         {
             float[,] a = { { -1, -2 }, { -3, -4 } };
             FEM.rinv(a, 2);
@@ -103,6 +103,7 @@ namespace LittleBigTable.Tests
             Assert.Equal(-1, a[0, 1], 0.0001);
             Assert.Equal(-1.5, a[1, 0], 0.0001);
             Assert.Equal(0.5, a[1, 1], 0.0001);
+            Assert.Throws<ArithmeticException>(() => FEM.rinv(new float[,] { { 1, 2 }, { 2, 4 } }, 2));
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using SlimDX;
 using Xunit;
@@ -51,6 +52,7 @@ namespace LittleBigTable.Tests
                 w.Scene.Render(0.1f);
                 Assert.Equal(50, w.Ball(2).Position.X);
                 Assert.True(w.Ball(3).Velocity.Z > 0);
+                Assert.Equal(w.Ball(2).PositionFace[0].normal, w.Ball(2).WorldPositionFace[0].normal);
                 w.Scene.Render(0.1f);
                 Assert.True(w.Ball(1).Position.Z < 30);
                 Assert.True(w.Ball(3).Position.Z > -48);
@@ -88,6 +90,42 @@ namespace LittleBigTable.Tests
         }
 
         [Fact]
+        public void DeformationGivesBackTheDisplacementOfANodeSharedByManyElements()
+        {
+            using (Window w = new Window())
+            {
+                FEM fem = w.Field<FEM>("fem");
+                tetrahendraMesh mesh = w.Field<tetrahendraMesh>("mesh");
+                Assert.Equal(new tetrahendra().ElementStiffnessMatrix.Cast<float>(), mesh.Tetrahendrons[0].ElementStiffnessMatrix.Cast<float>());
+                fem.DeltaU[3 * 13] = 0.01f;
+                for (int step = 0; step < 2; step++)
+                    fem.Deformation(ref mesh.NodesPosition, mesh.Tetrahendrons);
+                for (int i = 0; i < 81; i++)
+                    Assert.Equal(i == 3 * 13 ? 0.01 : 0, fem.DeltaU[i], 4);
+            }
+        }
+
+        [Fact]
+        public void MeshBindsEachVertexToItsNearestNodeAndMovesItsLocalCopyAlong()
+        {
+            Func<float, float, Vector3[]> box = (low, size) => Enumerable.Range(0, 8)
+                .Select(c => new Vector3(low + size * (c & 1), low + size * (c >> 1 & 1), low + size * (c >> 2))).ToArray();
+            foreach (Vector3[] corners in new[] { box(2000, 30), box(0, 1000) })
+            {
+                Vector3[] positions = corners;
+                tetrahendraMesh mesh = new tetrahendraMesh();
+                mesh.BuildPosition(ref positions);
+                Assert.Contains(0, mesh.C[0]);
+                Assert.Contains(7, mesh.C[26]);
+            }
+            Vector3[] moved = box(0, 30);
+            tetrahendraMesh small = new tetrahendraMesh();
+            small.BuildPosition(ref moved);
+            small.UpdatePosition(ref moved, Enumerable.Repeat(0.5f, 81).ToArray());
+            Assert.Equal(moved, (Vector3[])typeof(tetrahendraMesh).GetField("UpdatedPosition", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(small));
+        }
+
+        [Fact]
         public void KeyHeldInTheWindowTurnsTheCamera()
         {
             using (Window w = new Window())
@@ -100,6 +138,11 @@ namespace LittleBigTable.Tests
                 view = w.Scene.GetCamera().GetViewMatrix();
                 w.Scene.Render(0.1f);
                 Assert.Equal(view, w.Scene.GetCamera().GetViewMatrix());
+                Camera copy = new Camera(w.Scene.GetCamera());
+                copy.MoveForward(1);
+                w.Scene.GetCamera().MoveForward(1);
+                Assert.Equal(w.Scene.GetCamera().LookAt, copy.LookAt);
+                Assert.Equal(w.Scene.GetCamera().GetViewMatrix(), copy.GetViewMatrix());
             }
         }
 
