@@ -23,7 +23,8 @@ namespace LittleBigTable.Tests
             {
                 Assert.False(program.WaitForExit(5000));
                 program.Kill();
-                Assert.Equal("", program.StandardError.ReadToEnd());
+                // Mono's X11 backend now and then prints this line for any form; it is not the program's.
+                Assert.Equal("", program.StandardError.ReadToEnd().Replace("Could not set X locale modifiers\n", ""));
             }
         }
 
