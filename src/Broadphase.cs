@@ -50,7 +50,7 @@ namespace LittleBigTable
             listSEZ.Clear();
 
             // Must run before the per-axis lists are cleared below, because it reads them.
-            IntegradeXYZ(ObjList.Count);
+            IntegrateXYZ(ObjList.Count);
 
            
             i = 0;
@@ -85,7 +85,7 @@ namespace LittleBigTable
         /// three axes. A pair is recorded only under the larger index, so indexInv[j] holds
         /// partners smaller than j.
         /// </summary>
-        public void IntegradeXYZ(int Count)
+        public void IntegrateXYZ(int Count)
         {
             int[] tempArr = new int[Count];
             int i;

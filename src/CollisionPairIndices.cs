@@ -36,7 +36,7 @@ namespace LittleBigTable
         /// Same support points without the difference; the ref parameters hide the fields of the
         /// same name, so the fields are left unchanged.
         /// </summary>
-        public void SupportFunction23(Vector3 Direction, ref Vector3 p1, ref Vector3 p2)
+        public void SupportPoints(Vector3 Direction, ref Vector3 p1, ref Vector3 p2)
         {
             Vector3 A = a.SupportPoint(-Direction);
             p1 = A;

@@ -24,7 +24,7 @@ namespace LittleBigTable
         /// <summary>
         /// Read afresh on each use, so it is current wherever Render asks.
         /// </summary>
-        public KeyboardState keyboradState
+        public KeyboardState keyboardState
         {
             get { return keyboard.GetCurrentState(); }
         }

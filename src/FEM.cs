@@ -18,7 +18,7 @@ namespace LittleBigTable
         public float[] DeltaU;
         public float[] Accumulate;
 
-        public List<tetrahendra> tretrahendras;
+        public List<tetrahendra> tetrahendras;
 
 
 
@@ -197,14 +197,14 @@ namespace LittleBigTable
             // read three entries per node.
             for (int i = 0; i < NodesPosition.Count; i++)
             {
-                SlimDX.Vector3 derta;
-                derta.X = DeltaU[count];
+                SlimDX.Vector3 delta;
+                delta.X = DeltaU[count];
                 count++;
-                derta.Y = DeltaU[count];
+                delta.Y = DeltaU[count];
                 count++;
-                derta.Z = DeltaU[count];
+                delta.Z = DeltaU[count];
                 count++;
-                NodesPosition[i] += derta;
+                NodesPosition[i] += delta;
             }
         }
 

@@ -62,8 +62,8 @@ namespace LittleBigTable
 
 
         //为试验程序设置的物理参数
-        public float GroundCofficient;
-        public float BallConficient;
+        public float GroundCoefficient;
+        public float BallCoefficient;
         public float GroundFriction;
         public float BallFriction;
         private ZD3DObject objectA;
@@ -226,10 +226,10 @@ namespace LittleBigTable
 
                     Vector3 Left = FrictionNormal - Right;
                     // A positive dot product means the pair is already separating, so the push-out
-                    // impulse is reduced by BallConficient (0.1 by default).
+                    // impulse is reduced by BallCoefficient (0.1 by default).
                     if (Vector3.Dot(normal, RelativeVelocity) > 0)
                     {
-                        lenormal *= BallConficient;
+                        lenormal *= BallCoefficient;
                     }
 
 
@@ -266,7 +266,7 @@ namespace LittleBigTable
                         Vector3 result = gjk.GetMinimumDistance(CollisionPair[i].SupportFunction, 20, 0.1f);
 
                         Vector3 normal = CollisionPair[i].p1 - CollisionPair[i].p2;
-                        Vector3 realNormal = CollisionPair[i].a.WorldVertics[CollisionPair[i].a.indexSplit].normal;
+                        Vector3 realNormal = CollisionPair[i].a.WorldVertices[CollisionPair[i].a.indexSplit].normal;
 
                         realNormal.Normalize();
                         normal = result.Length() * realNormal * 0.5f;
@@ -318,7 +318,7 @@ namespace LittleBigTable
        /// wall is offset by half the area size plus 8, so its inner face lies exactly on the area
        /// edge.
        /// </summary>
-       public void CreateBlocksAroungd(Vector2 center, float width, float height)
+       public void CreateBlocksAround(Vector2 center, float width, float height)
        {
            Body body1 = BodyFactory.CreateRectangle(SceneWorld, 16f, height, 0);
            body1.Position = new Microsoft.Xna.Framework.Vector2(center.X + width / 2 + 8, center.Y);
@@ -375,7 +375,7 @@ namespace LittleBigTable
                {
                    // The Euler step runs before the bounds checks, so a ball is corrected in the
                    // same frame that it crosses a wall.
-                   zdr.EularSover(0.1f);
+                   zdr.EulerSolver(0.1f);
                    float confine = 50;
                    if (zdr.Position.X < -confine)
                    {
@@ -415,14 +415,14 @@ namespace LittleBigTable
 
                        // The penalty force is 10 times the penetration depth. For example, a ball
                        // at Z = -46 gains 10 in Z velocity. When the ball is already moving upward
-                       // the push is scaled by GroundCofficient, which damps the rebound.
+                       // the push is scaled by GroundCoefficient, which damps the rebound.
                        if (zdr.Velocity.Z < 0)
                        {
                            zdr.Velocity.Z += (10) * (-45 - zdr.Position.Z);
                        }
                        else
                        {
-                           zdr.Velocity.Z += (10) * (-45 - zdr.Position.Z) * GroundCofficient;
+                           zdr.Velocity.Z += (10) * (-45 - zdr.Position.Z) * GroundCoefficient;
                        }
                    }
                    if (zdr.Position.X > confine)
@@ -454,8 +454,8 @@ namespace LittleBigTable
         /// </summary>
         public void Initialize()
         {
-            GroundCofficient = 0.1f;
-            BallConficient = 0.1f;
+            GroundCoefficient = 0.1f;
+            BallCoefficient = 0.1f;
             GroundFriction = 0.1f;
             BallFriction = 0.1f;
             d = new DateTime();
@@ -481,7 +481,7 @@ namespace LittleBigTable
             lighting = new Lighting();
             lighting.SetLightPosition(new Vector3(0, 40, -30));
             lighting.SetAmbientValue(0.4f);
-            lighting.SetSpotIntensy(2f);
+            lighting.SetSpotIntensity(2f);
 
             CollisionObj = new List<ZD3DObject>();
             CollisionPair = new List<CollisionPairIndices>();
@@ -640,14 +640,14 @@ namespace LittleBigTable
             if(mesh.C[sampleIndex/3].Count>0)
             {
             }
-            int num=0;
+            int hitVertex=0;
             bool IsHit = false;
             Vector3 Veloc = new Vector3(0, 0, 0);
 
             // Only the soft body at index 0 is tested against each rigid ball. For each ball the
             // first surface vertex found inside its radius is recorded. A later ball that also
-            // hits overwrites num and Veloc, so only the last hitting ball drives the deformation
-            // this frame.
+            // hits overwrites hitVertex and Veloc, so only the last hitting ball drives the
+            // deformation this frame.
             for(int j=0;j<CollisionObj.Count;j++)
             {
                 if(CollisionObj[j].IsRigidBody)
@@ -659,7 +659,7 @@ namespace LittleBigTable
                             if((CollisionObj[0].PurePositionWorldPosition[k]-CollisionObj[j].Position).Length()<CollisionObj[j].Radius)
                             {
                                 IsHit = true;
-                                num = k;
+                                hitVertex = k;
                                 Veloc=CollisionObj[j].Velocity ;
                                 break;
                             }
@@ -687,13 +687,13 @@ namespace LittleBigTable
             if(IsHit)
             {
                 // Every tetrahedral node j whose list mesh.C[j] contains the hit surface vertex
-                // num gets the clamped displacement. DeltaU is laid out as three entries per node
-                // (x, y, z), so node j uses indices 3j, 3j+1 and 3j+2.
+                // hitVertex gets the clamped displacement. DeltaU is laid out as three entries per
+                // node (x, y, z), so node j uses indices 3j, 3j+1 and 3j+2.
                 for(int j=0;j<mesh.C.Count;j++)
                 {
                     for (int k = 0; k < mesh.C[j].Count; k++)
                     {
-                        if(mesh.C[j][k]==num)
+                        if(mesh.C[j][k]==hitVertex)
                         {
                             fem.DeltaU[3 * j] = Veloc.X;
                             fem.DeltaU[3*j+1]=Veloc.Y;
@@ -789,14 +789,14 @@ namespace LittleBigTable
                         Vector3 p1 = new Vector3(0, 0, 0);
                         Vector3 p2 = new Vector3(0, 0, 0);
 
-                        pair.SupportFunction23(result, ref p1, ref p2);
+                        pair.SupportPoints(result, ref p1, ref p2);
 
                         Vector3 Hitresult = p1 - p2;
 
 
                         Vector3 normal = pair.p1 - pair.p2;
                         float d = normal.Length();
-                        Vector3 realNormal = pair.a.WorldVertics[pair.a.indexSplit].normal;
+                        Vector3 realNormal = pair.a.WorldVertices[pair.a.indexSplit].normal;
                         realNormal.Normalize();
                         normal = result.Length() * realNormal;   //投影方向
 
@@ -931,27 +931,27 @@ namespace LittleBigTable
         }
         public void MoveView()
         {
-            if (SceneDevice.keyboradState.IsPressed(Key.A))
+            if (SceneDevice.keyboardState.IsPressed(Key.A))
             {
                 SceneCamera.Rotation(0.1f, 0, 0);
             }
-            if (SceneDevice.keyboradState.IsPressed(Key.D))
+            if (SceneDevice.keyboardState.IsPressed(Key.D))
             {
                 SceneCamera.Rotation(-0.1f, 0, 0);
             }
-            if (SceneDevice.keyboradState.IsPressed(Key.W))
+            if (SceneDevice.keyboardState.IsPressed(Key.W))
             {
                 SceneCamera.Rotation(0, 0.1f, 0);
             }
-            if (SceneDevice.keyboradState.IsPressed(Key.S))
+            if (SceneDevice.keyboardState.IsPressed(Key.S))
             {
                 SceneCamera.Rotation(0, -0.1f, 0);
             }
-            if (SceneDevice.keyboradState.IsPressed(Key.Q))
+            if (SceneDevice.keyboardState.IsPressed(Key.Q))
             {
                 SceneCamera.MoveForward(+6);
             }
-            if (SceneDevice.keyboradState.IsPressed(Key.E))
+            if (SceneDevice.keyboardState.IsPressed(Key.E))
             {
                 SceneCamera.MoveForward(-6);
             }
@@ -1022,7 +1022,7 @@ namespace LittleBigTable
     public class Lighting
     {
         private float ambientValue;
-        private float SpotIntensy;
+        private float SpotIntensity;
         private Vector3 lightPosition;
         public Vector3 lightDirection { get; set; }
         public Lighting()
@@ -1050,14 +1050,14 @@ namespace LittleBigTable
             return lightPosition;
         }
 
-        public void SetSpotIntensy(float spotIntensy)
+        public void SetSpotIntensity(float spotIntensity)
         {
-            SpotIntensy= spotIntensy;
+            SpotIntensity= spotIntensity;
         }
 
-        public float GetSpotIntensy()
+        public float GetSpotIntensity()
         {
-            return SpotIntensy;
+            return SpotIntensity;
         }
 
     }

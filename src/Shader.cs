@@ -49,7 +49,7 @@ namespace LittleBigTable
             effect.GetVariableByName("projectionMatrix").AsMatrix().SetMatrix(camera.GetProjectionMatrix());
             effect.GetVariableByName("lightPosition").AsVector().Set(lighting.GetLightPosition());
             effect.GetVariableByName("ambientValue").AsScalar().Set(lighting.GetAmbientValue());
-            effect.GetVariableByName("spotIntensity").AsScalar().Set(lighting.GetSpotIntensy());
+            effect.GetVariableByName("spotIntensity").AsScalar().Set(lighting.GetSpotIntensity());
             device.ImmediateContext.InputAssembler.InputLayout = layout;
             pass.Apply(device.ImmediateContext);
             device.ImmediateContext.DrawIndexed(indexCount, 0, 0);

@@ -41,7 +41,7 @@ namespace LittleBigTable
         public Vector3 Accelerate2;
         public Vector3 Accelerate3;
         public Vector3 Accelerate4;
-        public Vertex[] WorldVertics;
+        public Vertex[] WorldVertices;
         public List<int> indices;
         public float Radius;
 
@@ -107,7 +107,7 @@ namespace LittleBigTable
             }
             return false;
         }
-        //-----------Soptport points--------
+        //-----------Support points--------
 
         public Vector3 SupportPoint(Vector3 Direction)
         {
@@ -122,7 +122,7 @@ namespace LittleBigTable
             UpdateVertices();
             int pt = 0;
             int index = 0;
-            foreach (Vertex vertex in WorldVertics)
+            foreach (Vertex vertex in WorldVertices)
             {
                 // The projection is measured from the object's position, but the returned point is
                 // the world-space vertex itself. On a tie the earlier vertex is kept, because the
@@ -139,12 +139,12 @@ namespace LittleBigTable
                 }
                 pt++;
             }
-            // Records which entry of WorldVertics was chosen, so callers can find the vertex
+            // Records which entry of WorldVertices was chosen, so callers can find the vertex
             // again.
             indexSplit = index;
             return point;
         }
-        //----------triangle collison-----------
+        //----------triangle collision-----------
         private bool getLinePlaneIntersectionPoint(Vector3 vLineStart, Vector3 vLineEnd,
     Vector3 vPointInPlane,
     Vector3 vPlaneNormal, ref Vector3 vIntersection)
@@ -305,7 +305,7 @@ namespace LittleBigTable
             quaternion = Quaternion.Multiply(quaternion, Quaternion.RotationAxis(angleAxis, angle));
         }
 
-        public void EularSover(float dt)
+        public void EulerSolver(float dt)
         {
             // This is explicit Euler. Position advances with the old velocity before velocity is
             // updated, so swapping these two lines changes the scheme.
@@ -435,7 +435,7 @@ namespace LittleBigTable
             UpdateFaces();
             UpdateVertices();
 		}
-        //---------Cubeer--------------
+        //---------Cube--------------
         public void createCube(Device device)
         {
             // 6 cube sides × 2 triangles × 3 vertices = 36. Each entry below holds position x, y,
@@ -587,7 +587,7 @@ namespace LittleBigTable
             // Empty arrays make UpdateFaces and UpdateVertices do nothing for the cube, so Render
             // can call them safely.
             WorldPositionFace = new Face[0];
-            WorldVertics = new Vertex[0];
+            WorldVertices = new Vertex[0];
             // This must run before packing, because the packed array reads the computed normal,
             // tangent and binormal.
             this.CalculateNormalTangentBinormal();
@@ -712,7 +712,7 @@ namespace LittleBigTable
         public void SetGeometry(Vertex[] V, short[] faces, Device device,Face[] positionFace)
         {
             Faces = faces;
-            float BunableSphere = 0;
+            float maxSquaredLength = 0;
             for (int i = 0; i < V.Length; i++)
             {
                 // Squared length of the scaled vertex. The largest one gives the bounding radius
@@ -721,20 +721,20 @@ namespace LittleBigTable
                 // pose. Scale changes made after this call do not update it.
                 float temp = V[i].pos.X * Scale.X * V[i].pos.X * Scale.X + V[i].pos.Y * Scale.Y * V[i].pos.Y * Scale.Y +
                     V[i].pos.Z * Scale.Z * V[i].pos.Z * Scale.Z;
-                if (BunableSphere < temp)
+                if (maxSquaredLength < temp)
                 {
-                    BunableSphere = temp;
+                    maxSquaredLength = temp;
                 }
             }
-            Radius = BunableSphere;
+            Radius = maxSquaredLength;
             Radius =(float)Math.Sqrt(Radius);
             Vertices = V;
-            WorldVertics = new Vertex[V.Length];
-            for (int i = 0; i < WorldVertics.Length; i++)
+            WorldVertices = new Vertex[V.Length];
+            for (int i = 0; i < WorldVertices.Length; i++)
             {
                 // Each slot needs its own instance, because Vertex is a reference type and
                 // UpdateVertices writes into it.
-                WorldVertics[i]= new Vertex();
+                WorldVertices[i]= new Vertex();
             }
             PositionFace = new Face[positionFace.Length];
             // The caller's array is kept by reference, so later changes to it affect the collision
@@ -833,11 +833,11 @@ namespace LittleBigTable
 
         public void UpdateVertices()
         {
-            for (int i = 0; i < WorldVertics.Length; i++)
+            for (int i = 0; i < WorldVertices.Length; i++)
             {
-                WorldVertics[i].pos = Multiply(Vertices[i].pos, worldMatrix);
+                WorldVertices[i].pos = Multiply(Vertices[i].pos, worldMatrix);
                 // Normals get only the rotation. They are not scaled or translated.
-                WorldVertics[i].normal = Multiply(Vertices[i].normal, Matrix.RotationQuaternion(quaternion));
+                WorldVertices[i].normal = Multiply(Vertices[i].normal, Matrix.RotationQuaternion(quaternion));
             }
 
         }

@@ -204,7 +204,7 @@ namespace LittleBigTable.Tests
             using (Window w = new Window())
             {
                 ZD3DObject ball = w.Ball(1);
-                Action<float>[] steps = { ball.EularSover, ball.MidPointSolver, ball.RungeKutta4 };
+                Action<float>[] steps = { ball.EulerSolver, ball.MidPointSolver, ball.RungeKutta4 };
                 float[] dropZ = { 0, -0.05f, -0.05f };
                 for (int i = 0; i < steps.Length; i++)
                 {

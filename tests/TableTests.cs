@@ -153,7 +153,7 @@ namespace LittleBigTable.Tests
             {
                 World world = w.Field<World>("SceneWorld");
                 int before = world.BodyList.Count;
-                w.Scene.CreateBlocksAroungd(new Vector2(10, 20), 100, 60);
+                w.Scene.CreateBlocksAround(new Vector2(10, 20), 100, 60);
                 Body[] walls = world.BodyList.Skip(before).ToArray();
                 Assert.Equal(4, walls.Length);
                 Assert.All(walls, wall => Assert.True(wall.IsStatic));
