@@ -869,7 +869,7 @@ namespace LittleBigTable
             for (int i = SceneObjSets.GetObjectCount() - 1; i >= 0; i--)
             {
                 if (SceneObjSets.GetObjectByIndex(i).IsPhysics)
-                    ((FarseerPhysics.Dynamics.Joints.Joint)SceneObjSets.GetObjectByIndex(i).MouseJoint).Enabled = false;
+                    SceneObjSets.GetObjectByIndex(i).MouseJoint.Enabled = false;
 
                 if (SceneObjSets.GetObjectByIndex(i).Pick(MousePosition[0], MousePosition[1], out pickPos,SceneCamera))
                 {
@@ -912,8 +912,8 @@ namespace LittleBigTable
                             Vector2 tempVec2 = new Vector2(pickPos.X, pickPos.Y) - SceneObjSets.GetObjectByIndex(i).RelToCenter;
                             if (isMouseJointUsed)
                             {
-                                ((FarseerPhysics.Dynamics.Joints.Joint)SceneObjSets.GetObjectByIndex(i).MouseJoint).Enabled = true;
-                                ((FarseerPhysics.Dynamics.Joints.Joint)SceneObjSets.GetObjectByIndex(i).MouseJoint).WorldAnchorB = new Microsoft.Xna.Framework.Vector2(tempVec2.X, tempVec2.Y);
+                                SceneObjSets.GetObjectByIndex(i).MouseJoint.Enabled = true;
+                                SceneObjSets.GetObjectByIndex(i).MouseJoint.WorldAnchorB = new Microsoft.Xna.Framework.Vector2(tempVec2.X, tempVec2.Y);
                             }
                             else
                                 SceneObjSets.GetObjectByIndex(i).GetBody().SetTransform(new Microsoft.Xna.Framework.Vector2(tempVec2.X, tempVec2.Y), 0f);
@@ -984,22 +984,22 @@ namespace LittleBigTable
                                           SceneWorld.ContactManager.ContactList[i].FixtureB.Body.LinearVelocity;
 
                     Microsoft.Xna.Framework.Vector2 absDirection = SceneWorld.ContactManager.ContactList[i].Manifold.LocalNormal;
-                    totalHit += (float)Math.Abs(Microsoft.Xna.Framework.Vector2.Dot(absDirection, VelocityOfHit));
+                    totalHit += Math.Abs(Microsoft.Xna.Framework.Vector2.Dot(absDirection, VelocityOfHit));
                     
                 }
             }
 
             if (obj.Petrified)
             {
-                obj.Hit = (float)totalHit;
+                obj.Hit = totalHit;
             }
             else
             {
-                obj.Hit = (float)totalHit;
+                obj.Hit = totalHit;
 
             }
             
-            obj.TotalHitBurden -= (float)(totalHit);
+            obj.TotalHitBurden -= totalHit;
             if (obj.Petrified)
             {
                 obj.TotalHitBurden -= 50;

@@ -277,7 +277,7 @@ namespace LittleBigTable
                 Vector3 VecTemp = PositionFace[i].v1 - PositionFace[i].position;
                 Vector3 VecTemp1 = PositionFace[i].v2 - PositionFace[i].position;
                 Vector3 VecTemp2 = PositionFace[i].v3 - PositionFace[i].position;
-                PositionFace[i].radius = (float)Math.Max(VecTemp.Length(), Math.Max(VecTemp1.Length(), VecTemp2.Length()));
+                PositionFace[i].radius = Math.Max(VecTemp.Length(), Math.Max(VecTemp1.Length(), VecTemp2.Length()));
 
 
                 // Indices are stored as short, so vertex counts must stay below 32768.
