@@ -25,11 +25,9 @@ namespace LittleBigTable
         /// </summary>
         public Vector3 SupportFunction(Vector3 Direction)
         {
-            Vector3 A = a.SupportPoint(-Direction);
-            p1 = A;
-            Vector3 B = b.SupportPoint(Direction);
-            p2 = B;
-            return B - A;
+            p1 = a.SupportPoint(-Direction);
+            p2 = b.SupportPoint(Direction);
+            return p2 - p1;
         }
 
         /// <summary>
@@ -38,10 +36,8 @@ namespace LittleBigTable
         /// </summary>
         public void SupportPoints(Vector3 Direction, ref Vector3 p1, ref Vector3 p2)
         {
-            Vector3 A = a.SupportPoint(-Direction);
-            p1 = A;
-            Vector3 B = b.SupportPoint(Direction);
-            p2 = B;
+            p1 = a.SupportPoint(-Direction);
+            p2 = b.SupportPoint(Direction);
         }
     }
 }

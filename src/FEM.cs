@@ -107,7 +107,6 @@ namespace LittleBigTable
             Array.Clear(ElasticForces, 0, ElasticForces.Length);
             for (int i = 0; i < ts.Count; i++)
             {
-                float[] tempUi = new float[12];
                 for (int j = 0; j < 4; j++)
                 {
                     tempU[j * 3] = DeltaU[3 * ts[i].id[j]];

@@ -197,8 +197,6 @@ namespace LittleBigTable
         /// </summary>
         public void BallToBallDetection()
         {
-
-            int pairSize = 0;
             for (int i = 0; i < CollisionPair.Count; i++)
             {
 
@@ -233,8 +231,6 @@ namespace LittleBigTable
                     }
 
 
-                    Vector3 ImpulseForce = lenormal;
-
                     CollisionPair[i].a.Velocity += 6 * lenormal;
                     CollisionPair[i].b.Velocity -= 6 * lenormal;
 
@@ -254,13 +250,11 @@ namespace LittleBigTable
         /// </summary>
         public void CollisionDetection()
         {
-            int Pairs = 0;
             for (int i = 0; i < CollisionPair.Count; i++)
             {
 
                 if (CollisionObj[CollisionPair[i].index1].CollisionDetectionObj2Obj(CollisionObj[CollisionPair[i].index2]))
                 {
-                    Pairs++;
                     if (gjk.Intersects(CollisionPair[i].SupportFunction, 20))
                     {
                         Vector3 result = gjk.GetMinimumDistance(CollisionPair[i].SupportFunction, 20, 0.1f);
@@ -589,12 +583,11 @@ namespace LittleBigTable
         {
             
             Bullet.Mass = Mass;
-            // Angle is divided by 3.14 inside the trig calls for position and velocity, while vy
-            // uses Angle directly. The launch speed is Powder × 0.02 / Mass; for example, Powder
-            // 500 with Mass 2 gives 5. A zero Mass makes the speed infinite.
+            // Angle is divided by 3.14 inside the trig calls for position and velocity. The launch
+            // speed is Powder × 0.02 / Mass; for example, Powder 500 with Mass 2 gives 5. A zero
+            // Mass makes the speed infinite.
             Bullet.Position = new Vector3(20f * (float)Math.Cos(Angle / 3.14), 0f, -20f * (float)Math.Sin(Angle / 3.14));
             float totalV = (Powder * 0.02f) / Bullet.Mass;
-            float vy = -totalV * (float)Math.Sin(Angle);
             Bullet.Velocity = new Vector3(totalV * (float)Math.Cos(Angle / 3.14), 0f, -totalV * (float)Math.Sin(Angle / 3.14));
             Bullet.Scale = new Vector3(3f, 3f, 3f);
 
@@ -707,7 +700,6 @@ namespace LittleBigTable
 
 
 
-            Model2 model = new Model2();
             // Order matters here. Deformation must run on the DeltaU written above before
             // UpdatePosition copies the result into the render vertices, and UpdateGeometry must
             // come last so the drawn mesh matches that result.
@@ -791,17 +783,10 @@ namespace LittleBigTable
 
                         pair.SupportPoints(result, ref p1, ref p2);
 
-                        Vector3 Hitresult = p1 - p2;
-
-
                         Vector3 normal = pair.p1 - pair.p2;
-                        float d = normal.Length();
                         Vector3 realNormal = pair.a.WorldVertices[pair.a.indexSplit].normal;
                         realNormal.Normalize();
                         normal = result.Length() * realNormal;   //投影方向
-
-                        Vector3 normalize = result;
-                        normalize.Normalize();
 
                         pair.a.Velocity -= realNormal;
                         pair.b.Velocity += realNormal;

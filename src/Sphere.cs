@@ -92,7 +92,7 @@ namespace LittleBigTable
         /// </summary>
         public void CalculateNormalTangentBinormal()
         {
-            int i, inc;
+            int i;
             TempVertexType vertex1, vertex2, vertex3;
             Vector3 tangent = new Vector3(0, 0, 0);
             Vector3 binormal = new Vector3(0, 0, 0);
@@ -102,7 +102,6 @@ namespace LittleBigTable
             vertex3 = new TempVertexType();
 
             int faceCount = BUNNY_NUM_TRIANGLES;
-            inc = 0;
             for (i = 0; i < faceCount; i++)
             {
                 vertex1.x = vertices[gIndicesBunny[i, 0]].pos.X;
@@ -163,7 +162,6 @@ namespace LittleBigTable
             int a = 0;
 
             int i = 0;
-            int j = 0;
             double u = 0.0;
             double v = 0.0;
             // Twenty degrees in radians, using 3.14 rather than Math.PI, so the loop bounds 6.28
@@ -246,7 +244,6 @@ namespace LittleBigTable
                 }
             }
 
-            int count = i;
             int indexCount = 0;
             
 

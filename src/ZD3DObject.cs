@@ -726,8 +726,7 @@ namespace LittleBigTable
                     maxSquaredLength = temp;
                 }
             }
-            Radius = maxSquaredLength;
-            Radius =(float)Math.Sqrt(Radius);
+            Radius =(float)Math.Sqrt(maxSquaredLength);
             Vertices = V;
             WorldVertices = new Vertex[V.Length];
             for (int i = 0; i < WorldVertices.Length; i++)
@@ -736,7 +735,6 @@ namespace LittleBigTable
                 // UpdateVertices writes into it.
                 WorldVertices[i]= new Vertex();
             }
-            PositionFace = new Face[positionFace.Length];
             // The caller's array is kept by reference, so later changes to it affect the collision
             // faces.
             PositionFace = positionFace;

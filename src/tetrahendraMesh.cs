@@ -75,9 +75,6 @@ namespace LittleBigTable
             v1 = Positions[id[1]];
             v2 = Positions[id[2]];
             v3 = Positions[id[3]];
-
-            // The array is built here but nothing in this method reads it.
-            SlimDX.Vector3[] a = new SlimDX.Vector3[] { v0, v1, v2, v3 };
         }
     }
 
@@ -132,7 +129,6 @@ namespace LittleBigTable
             // BuildMesh adds one list per node to C, so C has to exist before BuildMesh runs.
             C = new List<List<int>>();
             UpdatedPosition = new SlimDX.Vector3[positions.Length];
-            SlimDX.Vector3[] newPositions = new SlimDX.Vector3[positions.Length];
             for (int i = 0; i < positions.Length; i++)
             {
                 if (positions[i].X < MinimumXYZ.X)
@@ -270,8 +266,6 @@ namespace LittleBigTable
                         int indexOfVertices5 = i * YVertices * ZVertices + (j + 1) * ZVertices + (k + 1);
                         int indexOfVertices6 = (i + 1) * YVertices * ZVertices + j * ZVertices + (k + 1);
                         int indexOfVertices7 = (i + 1) * YVertices * ZVertices + (j + 1) * ZVertices + (k + 1);
-                        // The cell centre is computed, but none of the tetrahedra below use it.
-                        SlimDX.Vector3 centerVertice = (NodesPosition[indexOfVertices0] + NodesPosition[indexOfVertices1] + NodesPosition[indexOfVertices2] + NodesPosition[indexOfVertices3] + NodesPosition[indexOfVertices4] + NodesPosition[indexOfVertices5] + NodesPosition[indexOfVertices6] + NodesPosition[indexOfVertices7]) / 8;
                         tetrahendra T0 = new tetrahendra();
                         T0.id[0] = indexOfVertices0;
                         T0.id[1] = indexOfVertices1;
