@@ -208,7 +208,7 @@ namespace LittleBigTable
 
                     normal.Normalize();
 
-                    Vector3 lenormal = depth * normal;
+                    Vector3 pushOut = depth * normal;
                     Vector3 RelativeVelocity = CollisionPair[i].a.Velocity - CollisionPair[i].b.Velocity;
 
                     Vector3 V1 = Vector3.Cross(CollisionPair[i].a.AngularVelocity, -normal * CollisionPair[i].a.Radius) + CollisionPair[i].a.Velocity;
@@ -227,12 +227,12 @@ namespace LittleBigTable
                     // impulse is reduced by BallCoefficient (0.1 by default).
                     if (Vector3.Dot(normal, RelativeVelocity) > 0)
                     {
-                        lenormal *= BallCoefficient;
+                        pushOut *= BallCoefficient;
                     }
 
 
-                    CollisionPair[i].a.Velocity += 6 * lenormal;
-                    CollisionPair[i].b.Velocity -= 6 * lenormal;
+                    CollisionPair[i].a.Velocity += 6 * pushOut;
+                    CollisionPair[i].b.Velocity -= 6 * pushOut;
 
                     Vector3 direction = (V1 - V2);
                     Vector3 axisA = Vector3.Cross(normal * CollisionPair[i].a.Radius, direction);

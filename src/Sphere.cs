@@ -14,19 +14,19 @@ namespace LittleBigTable
         /// 18 steps in u times 9 steps in v gives 162 quads, each split into two triangles, so 324;
         /// the generation loops must produce exactly that many.
         /// </summary>
-        public const int BUNNY_NUM_TRIANGLES = 324;
+        public const int SPHERE_NUM_TRIANGLES = 324;
         /// <summary>
         /// Three vertices per triangle with no sharing: 324 * 3 = 972.
         /// </summary>
-        public const int BUNNY_NUM_VERTICES = 972;
-        public const int BUNNY_NUM_INDICES = 972;
+        public const int SPHERE_NUM_VERTICES = 972;
+        public const int SPHERE_NUM_INDICES = 972;
 
         public short[] faces;
         public Face[] PositionFace;
         public Vertex[] vertices;
 
-        private int[,] gIndicesBunny; //Indices
-        private double[] gVerticesBunny; //Points
+        private int[,] gIndicesSphere; //Indices
+        private double[] gVerticesSphere; //Points
         public void CalculateTangentBinormal(TempVertexType vertex1, TempVertexType vertex2, TempVertexType vertex3, ref Vector3 tangent, ref Vector3 binormal)
         {
             // Calculate the two vectors for this face.
@@ -101,63 +101,63 @@ namespace LittleBigTable
             vertex2 = new TempVertexType();
             vertex3 = new TempVertexType();
 
-            int faceCount = BUNNY_NUM_TRIANGLES;
+            int faceCount = SPHERE_NUM_TRIANGLES;
             for (i = 0; i < faceCount; i++)
             {
-                vertex1.x = vertices[gIndicesBunny[i, 0]].pos.X;
-                vertex1.y = vertices[gIndicesBunny[i, 0]].pos.Y;
-                vertex1.z = vertices[gIndicesBunny[i, 0]].pos.Z;
-                vertex2.x = vertices[gIndicesBunny[i, 1]].pos.X;
-                vertex2.y = vertices[gIndicesBunny[i, 1]].pos.Y;
-                vertex2.z = vertices[gIndicesBunny[i, 1]].pos.Z;
-                vertex3.x = vertices[gIndicesBunny[i, 2]].pos.X;
-                vertex3.y = vertices[gIndicesBunny[i, 2]].pos.Y;
-                vertex3.z = vertices[gIndicesBunny[i, 2]].pos.Z;
+                vertex1.x = vertices[gIndicesSphere[i, 0]].pos.X;
+                vertex1.y = vertices[gIndicesSphere[i, 0]].pos.Y;
+                vertex1.z = vertices[gIndicesSphere[i, 0]].pos.Z;
+                vertex2.x = vertices[gIndicesSphere[i, 1]].pos.X;
+                vertex2.y = vertices[gIndicesSphere[i, 1]].pos.Y;
+                vertex2.z = vertices[gIndicesSphere[i, 1]].pos.Z;
+                vertex3.x = vertices[gIndicesSphere[i, 2]].pos.X;
+                vertex3.y = vertices[gIndicesSphere[i, 2]].pos.Y;
+                vertex3.z = vertices[gIndicesSphere[i, 2]].pos.Z;
                 // Calculate the tangent and binormal of that face.
                 CalculateTangentBinormal(vertex1, vertex2, vertex3, ref tangent, ref binormal);
 
                 CalculateNormal(tangent, binormal, ref normal);
 
-                vertices[gIndicesBunny[i, 0]].normal = normal;
-                vertices[gIndicesBunny[i, 0]].tangent = tangent;
-                vertices[gIndicesBunny[i, 0]].binormal = binormal;
+                vertices[gIndicesSphere[i, 0]].normal = normal;
+                vertices[gIndicesSphere[i, 0]].tangent = tangent;
+                vertices[gIndicesSphere[i, 0]].binormal = binormal;
                 
-                vertices[gIndicesBunny[i, 1]].normal = normal;
-                vertices[gIndicesBunny[i, 1]].tangent = tangent;
-                vertices[gIndicesBunny[i, 1]].binormal = binormal;
+                vertices[gIndicesSphere[i, 1]].normal = normal;
+                vertices[gIndicesSphere[i, 1]].tangent = tangent;
+                vertices[gIndicesSphere[i, 1]].binormal = binormal;
 
-                vertices[gIndicesBunny[i, 2]].normal = normal;
-                vertices[gIndicesBunny[i, 2]].tangent = tangent;
-                vertices[gIndicesBunny[i, 2]].binormal = binormal;
+                vertices[gIndicesSphere[i, 2]].normal = normal;
+                vertices[gIndicesSphere[i, 2]].tangent = tangent;
+                vertices[gIndicesSphere[i, 2]].binormal = binormal;
 
                 PositionFace[i].normal = normal;
 
                 // Each triangle gets the same three texture coordinates, independent of its place
                 // on the sphere.
-                vertices[gIndicesBunny[i, 0]].tex = new Vector2(0, 0);
-                vertices[gIndicesBunny[i, 1]].tex = new Vector2(0.5f, 0);
-                vertices[gIndicesBunny[i, 2]].tex = new Vector2(0, 0.5f);
+                vertices[gIndicesSphere[i, 0]].tex = new Vector2(0, 0);
+                vertices[gIndicesSphere[i, 1]].tex = new Vector2(0.5f, 0);
+                vertices[gIndicesSphere[i, 2]].tex = new Vector2(0, 0.5f);
             }
         }
         public Sphere()
         {
-            faces = new short[BUNNY_NUM_INDICES];
+            faces = new short[SPHERE_NUM_INDICES];
 
-            PositionFace = new Face[BUNNY_NUM_TRIANGLES];
+            PositionFace = new Face[SPHERE_NUM_TRIANGLES];
             int wt;
-            for (wt = 0; wt < BUNNY_NUM_TRIANGLES; wt++)
+            for (wt = 0; wt < SPHERE_NUM_TRIANGLES; wt++)
             {
                 PositionFace[wt] = new Face();
             }
 
-            vertices = new Vertex[BUNNY_NUM_VERTICES];
-            for (wt = 0; wt < BUNNY_NUM_VERTICES; wt++)
+            vertices = new Vertex[SPHERE_NUM_VERTICES];
+            for (wt = 0; wt < SPHERE_NUM_VERTICES; wt++)
             {
                 vertices[wt] = new Vertex();
             }
 
-            gVerticesBunny = new double[BUNNY_NUM_VERTICES * 3];
-            gIndicesBunny = new int[BUNNY_NUM_TRIANGLES, 3];
+            gVerticesSphere = new double[SPHERE_NUM_VERTICES * 3];
+            gIndicesSphere = new int[SPHERE_NUM_TRIANGLES, 3];
 
             int a = 0;
 
@@ -173,7 +173,7 @@ namespace LittleBigTable
             u = 0;
             // With the 3.14 approximation and float rounding in du, u runs 0 to 17 steps, 18
             // columns; changing du or a bound changes the triangle count and overruns
-            // gVerticesBunny.
+            // gVerticesSphere.
             for (; u <= 6.28; u += du)
             {
                 v = 0;
@@ -198,48 +198,48 @@ namespace LittleBigTable
                     
                     // Components are stored as (y, z, x), which turns the sphere so its poles lie
                     // on the Y axis.
-                    gVerticesBunny[i] = y;
+                    gVerticesSphere[i] = y;
                     i++;
-                    gVerticesBunny[i] = z;
+                    gVerticesSphere[i] = z;
                     i++;
-                    gVerticesBunny[i] = x;
+                    gVerticesSphere[i] = x;
                     i++;
 
                     // Two triangles per quad, (p, p1, p2) and (p, p2, p3), six vertices of three
                     // doubles each.
-                    gVerticesBunny[i] = y1;
+                    gVerticesSphere[i] = y1;
                     i++;
-                    gVerticesBunny[i] = z1;
+                    gVerticesSphere[i] = z1;
                     i++;
-                    gVerticesBunny[i] = x1;
-                    i++;
-
-                    gVerticesBunny[i] = y2;
-                    i++;
-                    gVerticesBunny[i] = z2;
-                    i++;
-                    gVerticesBunny[i] = x2;
+                    gVerticesSphere[i] = x1;
                     i++;
 
-                    gVerticesBunny[i] = y;
+                    gVerticesSphere[i] = y2;
                     i++;
-                    gVerticesBunny[i] = z;
+                    gVerticesSphere[i] = z2;
                     i++;
-                    gVerticesBunny[i] = x;
-                    i++;
-
-                    gVerticesBunny[i] = y2;
-                    i++;
-                    gVerticesBunny[i] = z2;
-                    i++;
-                    gVerticesBunny[i] = x2;
+                    gVerticesSphere[i] = x2;
                     i++;
 
-                    gVerticesBunny[i] = y3;
+                    gVerticesSphere[i] = y;
                     i++;
-                    gVerticesBunny[i] = z3;
+                    gVerticesSphere[i] = z;
                     i++;
-                    gVerticesBunny[i] = x3;
+                    gVerticesSphere[i] = x;
+                    i++;
+
+                    gVerticesSphere[i] = y2;
+                    i++;
+                    gVerticesSphere[i] = z2;
+                    i++;
+                    gVerticesSphere[i] = x2;
+                    i++;
+
+                    gVerticesSphere[i] = y3;
+                    i++;
+                    gVerticesSphere[i] = z3;
+                    i++;
+                    gVerticesSphere[i] = x3;
                     i++;
                 }
             }
@@ -247,13 +247,13 @@ namespace LittleBigTable
             int indexCount = 0;
             
 
-            for (a = 0; a < BUNNY_NUM_TRIANGLES; a++)
+            for (a = 0; a < SPHERE_NUM_TRIANGLES; a++)
             {
-                gIndicesBunny[a, 0] = indexCount;
+                gIndicesSphere[a, 0] = indexCount;
                 indexCount++;
-                gIndicesBunny[a, 1] = indexCount;
+                gIndicesSphere[a, 1] = indexCount;
                 indexCount++;
-                gIndicesBunny[a, 2] = indexCount;
+                gIndicesSphere[a, 2] = indexCount;
                 indexCount++;
             }
 
@@ -262,12 +262,12 @@ namespace LittleBigTable
 
             int index = 0;
 
-            // One pass per triangle, three indices each, so i ends at BUNNY_NUM_TRIANGLES.
+            // One pass per triangle, three indices each, so i ends at SPHERE_NUM_TRIANGLES.
             while (k < faces.Length)
             {
-                PositionFace[i].v1 = new Vector3((float)gVerticesBunny[gIndicesBunny[i, 0] * 3], (float)gVerticesBunny[gIndicesBunny[i, 0] * 3 + 1], (float)gVerticesBunny[gIndicesBunny[i, 0] * 3 + 2]);
-                PositionFace[i].v2 = new Vector3((float)gVerticesBunny[gIndicesBunny[i, 1] * 3], (float)gVerticesBunny[gIndicesBunny[i, 1] * 3 + 1], (float)gVerticesBunny[gIndicesBunny[i, 1] * 3 + 2]);
-                PositionFace[i].v3 = new Vector3((float)gVerticesBunny[gIndicesBunny[i, 2] * 3], (float)gVerticesBunny[gIndicesBunny[i, 2] * 3 + 1], (float)gVerticesBunny[gIndicesBunny[i, 2] * 3 + 2]);
+                PositionFace[i].v1 = new Vector3((float)gVerticesSphere[gIndicesSphere[i, 0] * 3], (float)gVerticesSphere[gIndicesSphere[i, 0] * 3 + 1], (float)gVerticesSphere[gIndicesSphere[i, 0] * 3 + 2]);
+                PositionFace[i].v2 = new Vector3((float)gVerticesSphere[gIndicesSphere[i, 1] * 3], (float)gVerticesSphere[gIndicesSphere[i, 1] * 3 + 1], (float)gVerticesSphere[gIndicesSphere[i, 1] * 3 + 2]);
+                PositionFace[i].v3 = new Vector3((float)gVerticesSphere[gIndicesSphere[i, 2] * 3], (float)gVerticesSphere[gIndicesSphere[i, 2] * 3 + 1], (float)gVerticesSphere[gIndicesSphere[i, 2] * 3 + 2]);
                 // The face centre is the vertex average, and the radius is the farthest vertex
                 // from it, giving a bounding sphere per triangle.
                 PositionFace[i].position = (PositionFace[i].v1 + PositionFace[i].v2 + PositionFace[i].v3) / 3.0f;
@@ -278,11 +278,11 @@ namespace LittleBigTable
 
 
                 // Indices are stored as short, so vertex counts must stay below 32768.
-                faces[k] = (short)gIndicesBunny[i, 0];
+                faces[k] = (short)gIndicesSphere[i, 0];
                 k++;
-                faces[k] = (short)gIndicesBunny[i, 1];
+                faces[k] = (short)gIndicesSphere[i, 1];
                 k++;
-                faces[k] = (short)gIndicesBunny[i, 2];
+                faces[k] = (short)gIndicesSphere[i, 2];
                 k++;
                 i++;
             }
@@ -291,11 +291,11 @@ namespace LittleBigTable
             index = 0;
             for (index = 0; index < vertices.Length; index++)
             {
-                vertices[index].pos.X = (float)gVerticesBunny[k];
+                vertices[index].pos.X = (float)gVerticesSphere[k];
                 k++;
-                vertices[index].pos.Y = (float)gVerticesBunny[k];
+                vertices[index].pos.Y = (float)gVerticesSphere[k];
                 k++;
-                vertices[index].pos.Z = (float)gVerticesBunny[k];
+                vertices[index].pos.Z = (float)gVerticesSphere[k];
                 k++;
             }
             

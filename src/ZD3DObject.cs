@@ -277,14 +277,14 @@ namespace LittleBigTable
             }
             return false;
         }
-        public Vector3 Multiply(Vector3 v, Matrix rotation)
+        public Vector3 Multiply(Vector3 v, Matrix matrix)
         {
             // The point is taken with w = 1, so translation is applied. Dotting with column j
             // gives the same result as SlimDX's row-vector product for component j. The fourth
             // component is dropped, with no divide by w.
-            float X = v.X * rotation.get_Columns(0).X + v.Y * rotation.get_Columns(0).Y + v.Z * rotation.get_Columns(0).Z + rotation.get_Columns(0).W;
-            float Y = v.X * rotation.get_Columns(1).X + v.Y * rotation.get_Columns(1).Y + v.Z * rotation.get_Columns(1).Z + rotation.get_Columns(1).W;
-            float Z = v.X * rotation.get_Columns(2).X + v.Y * rotation.get_Columns(2).Y + v.Z * rotation.get_Columns(2).Z + rotation.get_Columns(2).W;
+            float X = v.X * matrix.get_Columns(0).X + v.Y * matrix.get_Columns(0).Y + v.Z * matrix.get_Columns(0).Z + matrix.get_Columns(0).W;
+            float Y = v.X * matrix.get_Columns(1).X + v.Y * matrix.get_Columns(1).Y + v.Z * matrix.get_Columns(1).Z + matrix.get_Columns(1).W;
+            float Z = v.X * matrix.get_Columns(2).X + v.Y * matrix.get_Columns(2).Y + v.Z * matrix.get_Columns(2).Z + matrix.get_Columns(2).W;
             return new Vector3(X,Y,Z);
         }
 
@@ -312,21 +312,21 @@ namespace LittleBigTable
             Position += dt * Velocity;
             Velocity += dt * SolveAccelerate(Position, Velocity, dt);
             AngleAxis += AngularVelocity * dt;
-            Vector3 Normalize = AngleAxis;
-            Normalize.Normalize();
+            Vector3 unitAxis = AngleAxis;
+            unitAxis.Normalize();
 
             // Keeps the accumulated rotation angle within one turn along the same direction. For
             // example, a length of 7 becomes 7 - 6.283 = 0.717.
             while (AngleAxis.Length() > 2 * Math.PI)
             {
-                AngleAxis = (float)(AngleAxis.Length() - 2 * Math.PI) * Normalize;
+                AngleAxis = (float)(AngleAxis.Length() - 2 * Math.PI) * unitAxis;
 
             }
 
 
             // The orientation is rebuilt from the direction and the wrapped length, rather than
             // accumulated.
-            quaternion = Quaternion.RotationAxis(Normalize, AngleAxis.Length());
+            quaternion = Quaternion.RotationAxis(unitAxis, AngleAxis.Length());
 
             // Stores the acceleration at the new state for callers that read Accelerate.
             Accelerate = SolveAccelerate(Position, Velocity, dt);
